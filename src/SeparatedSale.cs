@@ -6,8 +6,9 @@
  * bytes, then the fields in a fixed order: text is padded with NUL characters or cut to a fixed
  * width, or else sent with a length prefix; numbers and amounts go through the UtilGMP BCD
  * converters; optional blocks are introduced by a 0x01 or 0x00 flag byte. The methods that take a
- * List write a count and then one record per element, and the single-item methods wrap their
- * argument in a one-element list and call the List version.
+ * List write a count and then one record per element (the payment lists count and send only the
+ * amounts they accept), and the single-item methods wrap their argument in a one-element list and
+ * call the List version.
  */
 using System;
 using System.Collections.Generic;
@@ -922,7 +923,7 @@ namespace IntegrationCore
             data.Add(header);
             int i;
             int count = amounts.Count;
-            data.AddRange(UtilGMP.ConvertIntToBCD(count, 1));
+            data.AddRange(UtilGMP.ConvertIntToBCD(amounts.Count(a => a > 0), 1));
             for (i = 0; i < count; i++)
             {
                 if (amounts[i] > 0)
@@ -969,7 +970,7 @@ namespace IntegrationCore
             int i;
             int count = payments.Count;
 
-            data.AddRange(UtilGMP.ConvertIntToBCD(count, 1));
+            data.AddRange(UtilGMP.ConvertIntToBCD(payments.Count(p => p.Amount >= 0), 1));
             for(i = 0; i < count; i++)
             {
                 if (payments[i].Amount >= 0)
@@ -1011,7 +1012,7 @@ namespace IntegrationCore
             int i;
             int count = payments.Count;
 
-            data.AddRange(UtilGMP.ConvertIntToBCD(count, 1));
+            data.AddRange(UtilGMP.ConvertIntToBCD(payments.Count(p => p.Amount >= 0), 1));
             for (i = 0; i < count; i++)
             {
                 if (payments[i].Amount >= 0)
@@ -1043,7 +1044,7 @@ namespace IntegrationCore
             int i;
             int count = payments.Count;
 
-            data.AddRange(UtilGMP.ConvertIntToBCD(count, 1));
+            data.AddRange(UtilGMP.ConvertIntToBCD(payments.Count(p => p.Amount >= 0), 1));
             for (i = 0; i < count; i++)
             {
                 if (payments[i].Amount >= 0)

@@ -244,7 +244,9 @@ namespace IntegrationCore.Tests
             sale.StartReceipt();
             sale.SaleSection(Item(SaleItemType.SectionSale, 1, 1, 30m));
             Assert.Equal(10m, sale.PayByCash(10m).PaidTotal);
-            SeparatedResponse response = sale.PayCashes(new List<decimal> { 10m, 15m });
+            // A zero amount is left out, and the count says so.
+            Assert.Equal(FcrError.None, sale.PayCashes(new List<decimal> { 0m }).ErrorCode);
+            SeparatedResponse response = sale.PayCashes(new List<decimal> { 10m, 0m, 15m });
             AssertPrinted(response, "CASH 15.00", "CHANGE 5.00");
             Assert.Equal(35m, response.PaidTotal);
             Assert.Equal(FcrError.None, sale.StartReceipt().ErrorCode);
@@ -281,7 +283,9 @@ namespace IntegrationCore.Tests
             euro.Amount = 5m;
             sale.StartReceipt();
             sale.SaleSection(Item(SaleItemType.SectionSale, 1, 1, 50m));
-            Assert.Equal(10m, sale.PayByExchnages(new List<ExchangePayment> { euro, euro }).PaidTotal);
+            ExchangePayment refund = new ExchangePayment();
+            refund.Amount = -1m;
+            Assert.Equal(10m, sale.PayByExchnages(new List<ExchangePayment> { euro, refund, euro }).PaidTotal);
             AssertPrinted(sale.PayByExchnage(euro), "EXCHANGE 5.00");
         }
 
