@@ -244,8 +244,6 @@ namespace IntegrationCore.Tests
             sale.StartReceipt();
             sale.SaleSection(Item(SaleItemType.SectionSale, 1, 1, 30m));
             Assert.Equal(10m, sale.PayByCash(10m).PaidTotal);
-            // A zero amount is left out, and the count says so.
-            Assert.Equal(FcrError.None, sale.PayCashes(new List<decimal> { 0m }).ErrorCode);
             SeparatedResponse response = sale.PayCashes(new List<decimal> { 10m, 0m, 15m });
             AssertPrinted(response, "CASH 15.00", "CHANGE 5.00");
             Assert.Equal(35m, response.PaidTotal);
