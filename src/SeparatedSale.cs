@@ -78,7 +78,7 @@ namespace IntegrationCore
             // Carries no fields: the whole request is the two command bytes 0x00 0x00.
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x00);
+            data.Add((byte)StartDocType.STRT_DOC_RECEIPT);
 
             SeparatedResponse response = coreApiInstance.SeparatedRequest(data.ToArray());
             return response;
@@ -88,7 +88,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x01);
+            data.Add((byte)StartDocType.STRT_DOC_INVOICE);
 
             // Each text field is fixed at a number of characters: shorter input is padded with NUL
             // characters and longer input is cut. For example, "AB" becomes "AB" followed by four
@@ -136,7 +136,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x09);
+            data.Add((byte)StartDocType.STRT_DOC_FISCAL_INVOICE);
             // All ten strings are read from fiscalInvoice up front. If any of them is null, the
             // .Length checks below throw before the request is built.
             string name = fiscalInvoice.Name;
@@ -292,7 +292,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x02);
+            data.Add((byte)StartDocType.STRT_DOC_E_INVOI);
 
             // Same 11-character rule as the other SSN fields. For example, a 10-digit number gets
             // one trailing NUL, and a 12-character value loses its last character.
@@ -314,7 +314,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x03);
+            data.Add((byte)StartDocType.STRT_DOC_E_ARCHI);
 
             if (ssnNumber.Length < 11)
             {
@@ -336,7 +336,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x04);
+            data.Add((byte)StartDocType.STRT_DOC_FOODCHK);
 
             if (ssnNumber.Length < 11)
             {
@@ -358,7 +358,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x05);
+            data.Add((byte)StartDocType.STRT_DOC_ADVANCE);
 
             // Name, surname and title are each fixed at 20 characters and the SSN at 11, in the
             // same way as in the other start commands.
@@ -414,7 +414,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x06);
+            data.Add((byte)StartDocType.STRT_DOC_TP_BILL);
 
             // The amount comes first, followed by two length-prefixed strings rather than
             // fixed-width ones.
@@ -437,7 +437,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x07);
+            data.Add((byte)StartDocType.STRT_DOC_RETURN_TICKET);
 
             // The reservation code is the only field: a raw byte length followed by the encoded
             // text.
@@ -465,7 +465,7 @@ namespace IntegrationCore
             data.Add(0x00);
             // Uses command bytes 0x00 0x0a. The padding and field layout match StartFiscalInvoice
             // up to the SSN.
-            data.Add(0x0a);
+            data.Add((byte)StartDocType.STRT_DOC_SELF_EMPLOYMENT_RECEIPT);
             string name = serReceipt.Name;
             string surname = serReceipt.Surname;
             string title = serReceipt.Title;
@@ -569,7 +569,7 @@ namespace IntegrationCore
         {
             List<byte> data = new List<byte>();
             data.Add(0x00);
-            data.Add(0x08);
+            data.Add((byte)StartDocType.STRT_DOC_EXPENSE_BILL);
             string name = expenseBill.Name;
             string surname = expenseBill.Surname;
             string title = expenseBill.Title;
@@ -724,7 +724,7 @@ namespace IntegrationCore
             string cinemaName = eTicket.CinemaName;
             string SaloonName = eTicket.SaloonName;
             data.Add(0x00);
-            data.Add(0x0b);
+            data.Add((byte)StartDocType.STRT_DOC_E_TICKET);
 
             // Film name, province, borough and ETTN are each fixed at 20 characters before they
             // are appended.
@@ -810,7 +810,7 @@ namespace IntegrationCore
             // Sends the items as one request with command byte 0x01, then a one-byte BCD count,
             // then one record per item.
             List<byte> data = new List<byte>();
-            byte header = 0x01;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_PLUSALE;
             data.Add(header);
             int i;
             int count = items.Count;
@@ -879,7 +879,7 @@ namespace IntegrationCore
             // Command byte 0x02 and a one-byte BCD count, then for each item only its section id,
             // quantity and unit price.
             List<byte> data = new List<byte>();
-            byte header = 0x02;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_SECSALE;
             data.Add(header);
             int i;
             int count = items.Count;
@@ -919,7 +919,7 @@ namespace IntegrationCore
             List<byte> data = new List<byte>();
             // Command byte 0x0a, a one-byte BCD count, then the cash amounts, each converted with
             // 2 and 6.
-            byte header = 0x0a;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_PAYCASH;
             data.Add(header);
             int i;
             int count = amounts.Count;
@@ -948,7 +948,7 @@ namespace IntegrationCore
             List<byte> data = new List<byte>();
             // The first byte selects the command: 0x04 for a surcharge and 0x03 for a discount.
             // The subtotal and amount flags follow as 0x01 or 0x00.
-            data.Add(isSurcharge ? (byte)0x04 : (byte)0x03);
+            data.Add(isSurcharge ? (byte)CmdSeparatedSale.TRNS_ITEM_SURCHARGE : (byte)CmdSeparatedSale.TRNS_ITEM_DISCOUNT);
 
             data.Add(isSubtotal ? (byte)0x01 : (byte)0x00);
             data.Add(isAmount ? (byte)0x01 : (byte)0x00);
@@ -965,7 +965,7 @@ namespace IntegrationCore
             // Each card record holds the acquirer id (2-byte BCD), operation type (1), installment
             // (1), points to use, currency code (2) and amount, in that order.
             List<byte> data = new List<byte>();
-            byte header = 0x0b;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_PAYCRD;
             data.Add(header);
             int i;
             int count = payments.Count;
@@ -1007,7 +1007,7 @@ namespace IntegrationCore
             // Command byte 0x0c and a one-byte BCD count, then for each payment a one-byte BCD
             // currency id and the amount converted with 2 and 6.
             List<byte> data = new List<byte>();
-            byte header = 0x0c;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_PAYEXC;
             data.Add(header);
             int i;
             int count = payments.Count;
@@ -1039,7 +1039,7 @@ namespace IntegrationCore
             // Command byte 0x0d, with the same record layout as currency payments: a one-byte BCD
             // id followed by the amount.
             List<byte> data = new List<byte>();
-            byte header = 0x0d;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_PAYOTH;
             data.Add(header);
             int i;
             int count = payments.Count;
@@ -1072,7 +1072,7 @@ namespace IntegrationCore
             // Command byte 0x21, the print-after-payment flag, and a one-byte BCD message count,
             // in that order.
             List<byte> data = new List<byte>();
-            byte header = 0x21;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_LINE;
             data.Add(header);
             data.Add(printAfterPayment ? (byte)0x01 : (byte)0x00);
             data.AddRange(UtilGMP.ConvertIntToBCD(messages.Count, 1));
@@ -1095,7 +1095,7 @@ namespace IntegrationCore
         {
             // The whole request is the single byte 0x07.
             List<byte> data = new List<byte>();
-            byte header = 0x07;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_SUBTOTAL;
 
             data.Add(header);
             SeparatedResponse response = coreApiInstance.SeparatedRequest(data.ToArray());
@@ -1107,17 +1107,17 @@ namespace IntegrationCore
             List<byte> data = new List<byte>();
             // Command byte 0x05, followed by a type byte: 0x02 for a section line, and 0x01 for
             // both stored-PLU and new-PLU lines.
-            data.Add(0x05);
+            data.Add((byte)CmdSeparatedSale.TRNS_ITEM_VOIDSALE);
             switch (itemCancel.ItemType)
             {
                 case SaleItemType.SectionSale:
-                    data.Add(0x02);
+                    data.Add((byte)CmdSeparatedSale.TRNS_ITEM_SECSALE);
                     break;
                 case SaleItemType.SaleByPluNo:
-                    data.Add(0x01);
+                    data.Add((byte)CmdSeparatedSale.TRNS_ITEM_PLUSALE);
                     break;
                 case SaleItemType.NewPluSale:
-                    data.Add(0x01);
+                    data.Add((byte)CmdSeparatedSale.TRNS_ITEM_PLUSALE);
                     break;
             }
             // The id goes out as 3-byte BCD for every line type, including section lines.
@@ -1143,7 +1143,7 @@ namespace IntegrationCore
         {
             // The whole request is the single byte 0x06.
             List<byte> data = new List<byte>();
-            byte header = 0x06;
+            byte header = (byte)CmdSeparatedSale.TRNS_ITEM_CORRECTION;
             data.Add(header);
             SeparatedResponse response = coreApiInstance.SeparatedRequest(data.ToArray());
             return response;
@@ -1154,7 +1154,7 @@ namespace IntegrationCore
             List<byte> data = new List<byte>();
             // Uses command byte 0x05, the same first byte as VoidItem, followed by 0x07 and no
             // other fields.
-            data.Add(0x05);
+            data.Add((byte)CmdSeparatedSale.TRNS_ITEM_VOIDSALE);
             data.Add(0x07);
 
             SeparatedResponse response = coreApiInstance.SeparatedRequest(data.ToArray());
@@ -1165,7 +1165,7 @@ namespace IntegrationCore
         {
             // The whole request is the single byte 0x22.
             List<byte> data = new List<byte>();
-            data.Add(0x22);
+            data.Add((byte)CmdSeparatedSale.TRNS_ITEM_TOKEN);
             SeparatedResponse response = coreApiInstance.SeparatedRequest(data.ToArray());
             return response;
 
