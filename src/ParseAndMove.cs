@@ -13,9 +13,7 @@ namespace IntegrationCore
 
         internal static string GetString(byte[] detail, int index, int len, out int outIndex)
         {
-            string d = "";
-            outIndex = index;
-            d = UtilGMP.DefaultEncoding.GetString(detail, index, len);
+            string d = UtilGMP.DefaultEncoding.GetString(detail, index, len);
             // The cursor moves by len whatever the decoded length; for example, index 4 and len 10
             // give outIndex 14.
             outIndex = index + len;
@@ -24,9 +22,7 @@ namespace IntegrationCore
 
         internal static decimal ConvertBcdToDecimal(byte[] detail, int index, int len, int decCount, out int outIndex)
         {
-            decimal d = 0;
-            outIndex = index;
-            d = UtilGMP.ConvertBcdToDecimal(detail, index, len, decCount);
+            decimal d = UtilGMP.ConvertBcdToDecimal(detail, index, len, decCount);
             outIndex = index + len;
             return d;
 
@@ -34,9 +30,7 @@ namespace IntegrationCore
 
         internal static int ConvertBcdToInt(byte[] detail, int index, int len, out int outIndex)
         {
-            int d = 0;
-            outIndex = index;
-            d = UtilGMP.ConvertBcdToInt(detail, index, len);
+            int d = UtilGMP.ConvertBcdToInt(detail, index, len);
             outIndex = index + len;
             return d;
         }

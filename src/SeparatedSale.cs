@@ -824,7 +824,7 @@ namespace IntegrationCore
                 // as a reference to a stored PLU number.
                 if (item.ItemType == SaleItemType.NewPluSale)
                 {
-                    bool hasBarcode = item.ProductBarcode.Length > 0 ? true : false;
+                    bool hasBarcode = item.ProductBarcode.Length > 0;
                     byte operationType = 0;
                     // The operation byte encodes both flags: weighable with barcode is 0xFC,
                     // weighable without barcode 0xFA, not weighable with barcode 0xFD, and not
